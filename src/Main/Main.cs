@@ -432,10 +432,10 @@ namespace Borland.Delphi.Units {
                     Type type = Type.GetTypeFromHandle(ATypeHandle);
                     Type type1 = type;
                     if (!(type1.IsSubclassOf(typeof(a)))) {
-                        type1 = type1.GetNestedType(("@Meta") + (type1.Name), (BindingFlags.Static) | (BindingFlags.Public));
+                        type1 = type1.GetNestedType("MetaClass", (BindingFlags.Static) | (BindingFlags.Public));
                     }
                     if (type1 != null) {
-                        R = type1.GetField("@Instance").GetValue(null) as a;
+                        R = type1.GetField("Instance").GetValue(null) as a;
                     } else {
                         type1 = type.BaseType;
                         if (type1 != null) {

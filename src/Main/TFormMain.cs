@@ -333,8 +333,8 @@ namespace Main
 
 		private void BtnCancel_Click(System.Object Sender, System.EventArgs E)
 		{
+			// TFormMain_Closing disables the form: Mono drops the WM_CLOSE of a disabled form.
 			this.GPSTimerEnabled = false;
-			this.Enabled = false;
 			this.Close();
 		} // BtnCancel_Click
 
@@ -343,7 +343,6 @@ namespace Main
 			Position Pos;
 			System.Text.StringBuilder Clipboard;
 			this.GPSTimerEnabled = false;
-			this.Enabled = false;
 			// Copy is enabled only after an enqueue, so entry 0 exists here. It is the same entry
 			// drawn at the panel centre.
 			Pos = DeltaBuffer.Peek(0) as Position;

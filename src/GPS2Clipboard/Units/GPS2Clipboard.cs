@@ -15,6 +15,11 @@ namespace GPS2Clipboard.Units {
             TRuntimeHelpersHelper.RunClassConstructor(typeof(global::GPS.Units.GPS).TypeHandle);
         }
 
+        [System.STAThread]
+        public static void Main() {
+            Run();
+        }
+
         public static void Run() {
             // Blocks until the main form closes.
             System.Windows.Forms.Application.Run(new global::Main.TFormMain());
