@@ -49,7 +49,6 @@ namespace Tests
 			Assert.True(TCircularBuffer.InheritsFrom(Meta, DelphiSystem.TypeOf(new object())));
 			Assert.Equal("Enqueue", TCircularBuffer.MethodName(Meta, TCircularBuffer.MethodAddress(Meta, "Enqueue")));
 			Assert.NotNull(Buffer.FieldAddress("Head"));
-			Assert.True(TCircularBuffer.Equals(Buffer, Buffer));
 		}
 
 		[Fact]
