@@ -148,7 +148,7 @@ namespace Borland.Delphi {
         }
 
         public static bool InheritsFrom(a Self, a AClass) {
-            return AClass != null && AClass.InstanceType.IsAssignableFrom(Self.InstanceType);
+            return AClass.InstanceType.IsAssignableFrom(Self.InstanceType);
         }
 
         public static MemberInfo MethodAddress(a Self, string AName) {
@@ -156,7 +156,7 @@ namespace Borland.Delphi {
         }
 
         public static string MethodName(a Self, MemberInfo ACode) {
-            return ACode == null ? null : ACode.Name;
+            return ACode.Name;
         }
 
         /// <summary>
