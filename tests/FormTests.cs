@@ -69,8 +69,8 @@ namespace Tests
 				Receiver.Send("GPGGA,101500.00,4851.5000,N,00221.1000,E,1,08,0.9,35.0,M,47.0,M,,");
 				// Same second of satellite time, 100 m away: not kept
 				Receiver.Send("GPGGA,101500.50,4851.5540,N,00221.1000,E,1,08,0.9,35.0,M,47.0,M,,");
-				// 0.0005' east of the first, which is drawn 6 pixels left of the centre
-				Receiver.Send("GPGGA,101501.00,4851.5000,N,00221.1005,E,1,08,0.9,35.0,M,47.0,M,,");
+				// 0.0005' north-east of the first, which is drawn 6 pixels left of and below the centre
+				Receiver.Send("GPGGA,101501.00,4851.5005,N,00221.1005,E,1,08,0.9,35.0,M,47.0,M,,");
 				Ui.Pump(() => Ui.Get<Label>(Form, "LabelFractional").Text.Contains("221.100500"));
 				var Plot = new Bitmap(PanelPos.Width, PanelPos.Height);
 				PanelPos.DrawToBitmap(Plot, new Rectangle(0, 0, Plot.Width, Plot.Height));
@@ -78,7 +78,7 @@ namespace Tests
 				int C = PanelPos.Width / 2;
 				Assert.Equal(Color.Green.ToArgb(), Plot.GetPixel(C, 10).ToArgb());
 				Assert.Equal(Color.Black.ToArgb(), Plot.GetPixel(C + 2, C + 2).ToArgb());
-				Assert.Equal(Color.Black.ToArgb(), Plot.GetPixel(C - 6 - 2, C - 2).ToArgb());
+				Assert.Equal(Color.Black.ToArgb(), Plot.GetPixel(C - 6 - 2, C + 6 - 2).ToArgb());
 				Assert.NotEqual(Color.Red.ToArgb(), Plot.GetPixel(1, 10).ToArgb());
 				// 100 m north: the earlier fixes fall outside and the red frame shows
 				Receiver.Send("GPGGA,101502.00,4851.5540,N,00221.1005,E,1,08,0.9,35.0,M,47.0,M,,");

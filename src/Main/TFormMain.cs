@@ -451,7 +451,8 @@ namespace Main
 						// the panel centre. The longitude and latitude differences go through ax
 						// so that a track crossing ±180° does not jump by 360°. For example, 179.9
 						// minus -179.9 gives 359.8, which becomes -0.2.
-						P = new Point(Convert.ToInt32(Math.Round(ax(PositionHelper.get_Longitude_Decimal_Signed(Pos) - PositionHelper.get_Longitude_Decimal_Signed(Pos0)) * 667378.8m)) + Size / 2, Convert.ToInt32(Math.Round(ax(PositionHelper.get_Latitude_Decimal_Signed(Pos) - PositionHelper.get_Latitude_Decimal_Signed(Pos0)) * 667378.8m)) + Size / 2);
+						// Latitude is subtracted from the centre, as screen Y grows downward, so north is up.
+						P = new Point(Convert.ToInt32(Math.Round(ax(PositionHelper.get_Longitude_Decimal_Signed(Pos) - PositionHelper.get_Longitude_Decimal_Signed(Pos0)) * 667378.8m)) + Size / 2, -Convert.ToInt32(Math.Round(ax(PositionHelper.get_Latitude_Decimal_Signed(Pos) - PositionHelper.get_Latitude_Decimal_Signed(Pos0)) * 667378.8m)) + Size / 2);
 						// A fix whose cross would touch the one-pixel border is not drawn. It only
 						// sets the flag that draws the red inner frame, so the user can see that
 						// some fixes fell outside the plot.
