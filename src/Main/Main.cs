@@ -97,8 +97,8 @@ namespace Main {
             }
         }
 
-        [return: TAliasType(typeof(a))]
-        public a ClassType() {
+        [return: TAliasType(typeof(TClass))]
+        public TClass ClassType() {
             return TObjectHelper.ClassType(this);
         }
 
@@ -113,8 +113,8 @@ namespace Main {
         }
 
         [TMethod(4u)]
-        [return: TAliasType(typeof(a))]
-        public static a ClassParent(MetaClass Self) {
+        [return: TAliasType(typeof(TClass))]
+        public static TClass ClassParent(MetaClass Self) {
             return TObjectHelper.ClassParent(Self);
         }
 
@@ -128,7 +128,7 @@ namespace Main {
         }
 
         [TMethod(4u)]
-        public static bool InheritsFrom(MetaClass Self, a AClass) {
+        public static bool InheritsFrom(MetaClass Self, TClass AClass) {
             return TObjectHelper.InheritsFrom(Self, AClass);
         }
 
@@ -160,7 +160,7 @@ namespace Main {
 
         [ComVisible(false)]
         [CLSCompliant(false)]
-        public class MetaClass : a {
+        public class MetaClass : TClass {
             
             /// <summary>
             /// Single shared metaclass object, created once by the static constructor below.
@@ -424,29 +424,29 @@ namespace Borland.Delphi.Units {
                 MetaTypeMap = hashtable;
             }
 
-            public static a getMetaType(RuntimeTypeHandle ATypeHandle) {
-                a R = default(a);
+            public static TClass getMetaType(RuntimeTypeHandle ATypeHandle) {
+                TClass R = default(TClass);
                 InitMetaTypeMap();
-                R = MetaTypeMap[ATypeHandle] as a;
+                R = MetaTypeMap[ATypeHandle] as TClass;
                 if (R == null) {
                     Type type = Type.GetTypeFromHandle(ATypeHandle);
                     Type type1 = type;
-                    if (!(type1.IsSubclassOf(typeof(a)))) {
+                    if (!(type1.IsSubclassOf(typeof(TClass)))) {
                         type1 = type1.GetNestedType("MetaClass", (BindingFlags.Static) | (BindingFlags.Public));
                     }
                     if (type1 != null) {
-                        R = type1.GetField("Instance").GetValue(null) as a;
+                        R = type1.GetField("Instance").GetValue(null) as TClass;
                     } else {
                         type1 = type.BaseType;
                         if (type1 != null) {
                             // Recursion climbs base types until one has a metaclass.
-                            a baseMetaType = getMetaType(type1.TypeHandle);
+                            TClass baseMetaType = getMetaType(type1.TypeHandle);
                             type1 = baseMetaType.GetType();
-                            if (type1.IsSubclassOf(typeof(a))) {
+                            if (type1.IsSubclassOf(typeof(TClass))) {
                                 Type[] Types = new Type[0];
                                 ConstructorInfo constructor = type1.GetConstructor(Types);
                                 if (constructor != null) {
-                                    R = constructor.Invoke(null) as a;
+                                    R = constructor.Invoke(null) as TClass;
                                     R.SetInstanceType(ATypeHandle);
                                 }
                             }
@@ -454,7 +454,7 @@ namespace Borland.Delphi.Units {
                         if (R == null) {
                             // Fallback so the lookup never returns null for a type that is not
                             // already a metaclass.
-                            R = new a(ATypeHandle);
+                            R = new TClass(ATypeHandle);
                         }
                     }
                     AddtoMetaTypeMap(ATypeHandle, R);
@@ -465,12 +465,12 @@ namespace Borland.Delphi.Units {
             /// <summary>
             /// Null in gives null out; a metaclass passed in is returned unchanged.
             /// </summary>
-            public static a TypeOf(object Obj) {
-                a R = default(a);
+            public static TClass TypeOf(object Obj) {
+                TClass R = default(TClass);
                 if (Obj == null) {
                     R = null;
-                } else if (Obj is a) {
-                    R = Obj as a;
+                } else if (Obj is TClass) {
+                    R = Obj as TClass;
                 } else {
                     R = getMetaType(Obj.GetType().TypeHandle);
                 }
@@ -522,7 +522,7 @@ namespace Borland.Delphi.Units {
             }
             
             public static void Initialize() {
-                RuntimeObject = new c();
+                RuntimeObject = new TRuntimeObject();
                 AnsiEncoding = Encoding.Default;
                 LMainThread = Thread.CurrentThread;
             }
@@ -566,7 +566,7 @@ namespace Borland.Delphi {
         }
 
         public interface IProxySystemSupport {
-            bool GetMethodAddress([TAliasType(typeof(a))] a AClass, [In] string AName, out MemberInfo ACode);
+            bool GetMethodAddress([TAliasType(typeof(TClass))] TClass AClass, [In] string AName, out MemberInfo ACode);
         }
 
         public delegate void TVCLFreeNotify(object AInstance);

@@ -14,13 +14,13 @@ namespace Borland.Delphi {
     /// <summary>
     /// Class reference (metaclass): stands for the type whose handle it holds.
     /// </summary>
-    public class a {
+    public class TClass {
         protected internal RuntimeTypeHandle FInstanceTypeHandle;
 
-        public a() {
+        public TClass() {
         }
 
-        public a(RuntimeTypeHandle ATypeHandle) {
+        public TClass(RuntimeTypeHandle ATypeHandle) {
             FInstanceTypeHandle = ATypeHandle;
         }
 
@@ -35,7 +35,7 @@ namespace Borland.Delphi {
         }
     }
 
-    public class c {
+    public class TRuntimeObject {
     }
 
     /// <summary>
@@ -119,19 +119,19 @@ namespace Borland.Delphi {
             }
         }
 
-        public static a ClassType(object Self) {
+        public static TClass ClassType(object Self) {
             return global::Borland.Delphi.Units.System.TypeOf(Self);
         }
 
-        public static string ClassName(a Self) {
+        public static string ClassName(TClass Self) {
             return Self.InstanceType.Name;
         }
 
-        public static bool ClassNameIs(a Self, string Name) {
+        public static bool ClassNameIs(TClass Self, string Name) {
             return string.Compare(Self.InstanceType.Name, Name, StringComparison.OrdinalIgnoreCase) == 0;
         }
 
-        public static a ClassParent(a Self) {
+        public static TClass ClassParent(TClass Self) {
             Type Parent = Self.InstanceType.BaseType;
             if (Parent == null) {
                 return null;
@@ -139,7 +139,7 @@ namespace Borland.Delphi {
             return global::Borland.Delphi.Units.System.getMetaType(Parent.TypeHandle);
         }
 
-        public static Type ClassInfo(a Self) {
+        public static Type ClassInfo(TClass Self) {
             return Self.InstanceType;
         }
 
@@ -147,15 +147,15 @@ namespace Borland.Delphi {
             return object.Equals(AObj1, AObj2);
         }
 
-        public static bool InheritsFrom(a Self, a AClass) {
+        public static bool InheritsFrom(TClass Self, TClass AClass) {
             return AClass.InstanceType.IsAssignableFrom(Self.InstanceType);
         }
 
-        public static MemberInfo MethodAddress(a Self, string AName) {
+        public static MemberInfo MethodAddress(TClass Self, string AName) {
             return Self.InstanceType.GetMethod(AName, AllMembers);
         }
 
-        public static string MethodName(a Self, MemberInfo ACode) {
+        public static string MethodName(TClass Self, MemberInfo ACode) {
             return ACode.Name;
         }
 
