@@ -448,11 +448,11 @@ namespace Main
 					{
 						Pos = DeltaBuffer.Peek((ushort)I) as Position;
 						// Each later fix is plotted as its offset from entry 0, which is drawn at
-						// the panel centre. The longitude and latitude differences go through ax
+						// the panel centre. The longitude and latitude differences go through WrapDegrees
 						// so that a track crossing ±180° does not jump by 360°. For example, 179.9
 						// minus -179.9 gives 359.8, which becomes -0.2.
 						// Latitude is subtracted from the centre, as screen Y grows downward, so north is up.
-						P = new Point(Convert.ToInt32(Math.Round(ax(PositionHelper.get_Longitude_Decimal_Signed(Pos) - PositionHelper.get_Longitude_Decimal_Signed(Pos0)) * 667378.8m)) + Size / 2, -Convert.ToInt32(Math.Round(ax(PositionHelper.get_Latitude_Decimal_Signed(Pos) - PositionHelper.get_Latitude_Decimal_Signed(Pos0)) * 667378.8m)) + Size / 2);
+						P = new Point(Convert.ToInt32(Math.Round(WrapDegrees(PositionHelper.get_Longitude_Decimal_Signed(Pos) - PositionHelper.get_Longitude_Decimal_Signed(Pos0)) * 667378.8m)) + Size / 2, -Convert.ToInt32(Math.Round(WrapDegrees(PositionHelper.get_Latitude_Decimal_Signed(Pos) - PositionHelper.get_Latitude_Decimal_Signed(Pos0)) * 667378.8m)) + Size / 2);
 						// A fix whose cross would touch the one-pixel border is not drawn. It only
 						// sets the flag that draws the red inner frame, so the user can see that
 						// some fixes fell outside the plot.
@@ -510,22 +510,22 @@ namespace Main
 		/// exactly -180 becomes 180. Inputs beyond ±540 stay out of range after the single
 		/// correction.
 		/// </summary>
-		private static decimal ax(decimal D)
+		private static decimal WrapDegrees(decimal D)
 		{
 			const int C180 = 180;
 			const int C360 = 360;
-			const int CminusC180 = -180;
+			const int CMinus180 = -180;
 
 			decimal Result;
 
 			if (D >= C180)
 				Result = D - C360;
-			else if (D <= CminusC180)
+			else if (D <= CMinus180)
 				Result = D + C360;
 			else
 				Result = D;
 			return Result;
-		} // ax
+		} // WrapDegrees
 
 
 		#endregion// decimal helper fns
