@@ -76,8 +76,7 @@ namespace Main {
 
         public TCircularBuffer(ushort Capacity) {
             FCapacity = Capacity;
-            // Math.Max is a guard only; a ushort capacity can never be negative.
-            Buffer = new object[Math.Max(0, (int)FCapacity)];
+            Buffer = new object[FCapacity];
             Clear();
         }
 
@@ -181,8 +180,7 @@ namespace Main {
             /// concrete type.
             /// </summary>
             public virtual object Create(ushort Capacity) {
-                object R = new TCircularBuffer(Capacity);
-                return R;
+                return new TCircularBuffer(Capacity);
             }
         }
     }
@@ -275,38 +273,32 @@ namespace Main {
         internal string Longitude_Sexagesimal_Signed() {
             // FInstance is the position the helper is bound to. The as-cast yields null for
             // another type, and the static getter then fails on member access.
-            string result = get_Longitude_Sexagesimal_Signed((FInstance as OpenNETCF.IO.Serial.GPS.Position));
-            return result;
+            return get_Longitude_Sexagesimal_Signed(FInstance as OpenNETCF.IO.Serial.GPS.Position);
         }
         
         [TMethod(129u)]
         internal decimal Longitude_Fractional_Signed() {
-            decimal result = get_Longitude_Fractional_Signed((FInstance as OpenNETCF.IO.Serial.GPS.Position));
-            return result;
+            return get_Longitude_Fractional_Signed(FInstance as OpenNETCF.IO.Serial.GPS.Position);
         }
         
         [TMethod(129u)]
         internal decimal Longitude_Decimal_Signed() {
-            decimal result = get_Longitude_Decimal_Signed((FInstance as OpenNETCF.IO.Serial.GPS.Position));
-            return result;
+            return get_Longitude_Decimal_Signed(FInstance as OpenNETCF.IO.Serial.GPS.Position);
         }
         
         [TMethod(129u)]
         internal string Latitude_Sexagesimal_Signed() {
-            string result = get_Latitude_Sexagesimal_Signed((FInstance as OpenNETCF.IO.Serial.GPS.Position));
-            return result;
+            return get_Latitude_Sexagesimal_Signed(FInstance as OpenNETCF.IO.Serial.GPS.Position);
         }
         
         [TMethod(129u)]
         internal decimal Latitude_Fractional_Signed() {
-            decimal result = get_Latitude_Fractional_Signed((FInstance as OpenNETCF.IO.Serial.GPS.Position));
-            return result;
+            return get_Latitude_Fractional_Signed(FInstance as OpenNETCF.IO.Serial.GPS.Position);
         }
         
         [TMethod(129u)]
         internal decimal Latitude_Decimal_Signed() {
-            decimal result = get_Latitude_Decimal_Signed((FInstance as OpenNETCF.IO.Serial.GPS.Position));
-            return result;
+            return get_Latitude_Decimal_Signed(FInstance as OpenNETCF.IO.Serial.GPS.Position);
         }
     }
 }
@@ -489,7 +481,7 @@ namespace Borland.Delphi.Units {
                 int R = 0;
                 if (Dest != null) {
                     // A null string counts as length 0 here and in Compare.
-                    R = Dest?.Length ?? 0;
+                    R = Dest.Length;
                 }
                 return R;
             }

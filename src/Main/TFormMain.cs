@@ -411,7 +411,6 @@ namespace Main
 
 		private void PanelPos_Paint(System.Object Sender, System.Windows.Forms.PaintEventArgs E)
 		{
-			PaintEventArgs Event = E as System.Windows.Forms.PaintEventArgs;
 			int Size = PanelPos.Width;
 			Position Pos0;
 			Pen PenBlack;
@@ -427,24 +426,22 @@ namespace Main
 
 			try
 			{
-				Event.Graphics.DrawRectangle(PenBlack, 0, 0, PanelPos.Width - 1, PanelPos.Height - 1);
+				E.Graphics.DrawRectangle(PenBlack, 0, 0, PanelPos.Width - 1, PanelPos.Height - 1);
 				if (DeltaBuffer.Count > 0)
 				{
 					// The green cross marks the position of entry 0.
-					Event.Graphics.DrawLine(PenGreen, 0, Size / 2, Size - 1, Size / 2);
-					Event.Graphics.DrawLine(PenGreen, Size / 2, 0, Size / 2, Size - 1);
+					E.Graphics.DrawLine(PenGreen, 0, Size / 2, Size - 1, Size / 2);
+					E.Graphics.DrawLine(PenGreen, Size / 2, 0, Size / 2, Size - 1);
 
 					Position Pos;
 					Point P;
-					int I1;
 					bool Black;
 					Black = false;
 					Pos0 = DeltaBuffer.Peek(0) as Position;
 					P = new Point(Size / 2, Size / 2);
-					Event.Graphics.DrawLine(PenBlack, P.X - 2, P.Y - 2, P.X + 2, P.Y + 2);
-					Event.Graphics.DrawLine(PenBlack, P.X - 2, P.Y + 2, P.X + 2, P.Y - 2);
-					I1 = 1;
-					for (I = I1; I <= DeltaBuffer.Count - 1; I++)
+					E.Graphics.DrawLine(PenBlack, P.X - 2, P.Y - 2, P.X + 2, P.Y + 2);
+					E.Graphics.DrawLine(PenBlack, P.X - 2, P.Y + 2, P.X + 2, P.Y - 2);
+					for (I = 1; I <= DeltaBuffer.Count - 1; I++)
 					{
 						Pos = DeltaBuffer.Peek((ushort)I) as Position;
 						// Each later fix is plotted as its offset from entry 0, which is drawn at
@@ -460,16 +457,16 @@ namespace Main
 							Black = true;
 						else
 						{
-							Event.Graphics.DrawLine(PenBlack, P.X - 2, P.Y - 2, P.X + 2, P.Y + 2);
-							Event.Graphics.DrawLine(PenBlack, P.X - 2, P.Y + 2, P.X + 2, P.Y - 2);
+							E.Graphics.DrawLine(PenBlack, P.X - 2, P.Y - 2, P.X + 2, P.Y + 2);
+							E.Graphics.DrawLine(PenBlack, P.X - 2, P.Y + 2, P.X + 2, P.Y - 2);
 						}
 					}
 					if (Black)
 					{
-						Event.Graphics.DrawLine(PenRed, 1, 1, 1, Size - 2);
-						Event.Graphics.DrawLine(PenRed, 1, Size - 2, Size - 2, Size - 2);
-						Event.Graphics.DrawLine(PenRed, Size - 2, Size - 2, Size - 2, 1);
-						Event.Graphics.DrawLine(PenRed, Size - 2, 1, 1, 1);
+						E.Graphics.DrawLine(PenRed, 1, 1, 1, Size - 2);
+						E.Graphics.DrawLine(PenRed, 1, Size - 2, Size - 2, Size - 2);
+						E.Graphics.DrawLine(PenRed, Size - 2, Size - 2, Size - 2, 1);
+						E.Graphics.DrawLine(PenRed, Size - 2, 1, 1, 1);
 					}
 				}
 			}
@@ -484,13 +481,12 @@ namespace Main
 
 		private void TFormMain_Paint(System.Object Sender, System.Windows.Forms.PaintEventArgs E)
 		{
-			PaintEventArgs Event = E as System.Windows.Forms.PaintEventArgs;
 			Pen Pen = new Pen(Color.Black);
 			try
 			{
 				// Tick marks under both panel edges mark the width that LabelScale names.
-				Event.Graphics.DrawLine(Pen, PanelPos.Left, PanelPos.Top + PanelPos.Height, PanelPos.Left, PanelPos.Top + PanelPos.Height + 11);
-				Event.Graphics.DrawLine(Pen, PanelPos.Left + PanelPos.Width - 1, PanelPos.Top + PanelPos.Height, PanelPos.Left + PanelPos.Width - 1, PanelPos.Top + PanelPos.Height + 11);
+				E.Graphics.DrawLine(Pen, PanelPos.Left, PanelPos.Top + PanelPos.Height, PanelPos.Left, PanelPos.Top + PanelPos.Height + 11);
+				E.Graphics.DrawLine(Pen, PanelPos.Left + PanelPos.Width - 1, PanelPos.Top + PanelPos.Height, PanelPos.Left + PanelPos.Width - 1, PanelPos.Top + PanelPos.Height + 11);
 			}
 			finally
 			{

@@ -14,8 +14,7 @@ namespace Quavorix.WindowsCE.Units {
         public static string NETCFDoesNotSupportReadingStringProperty([In] string PropertyName) {
             // The resource string is a format template; the property name fills its {0}
             // placeholder.
-            string R = string.Format(global::Borland.Delphi.Units.System.ResourceString(typeof(ClassHelpers), SNETCFDoesNotSupportReadingStringProperty), PropertyName);
-            return R;
+            return string.Format(global::Borland.Delphi.Units.System.ResourceString(typeof(ClassHelpers), SNETCFDoesNotSupportReadingStringProperty), PropertyName);
         }
 
         public static void Initialize() {
