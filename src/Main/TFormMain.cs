@@ -257,7 +257,7 @@ namespace Main
 		private System.Collections.Queue PosQueue;
 		private TCircularBuffer DeltaBuffer;
 		private System.DateTime EnqueueTime;
-		private string ErrorQueue;
+		private string ErrorMessage;
 		private bool IsToBeOpen;
 		private bool IsOpen;
 		private bool GPSTimerEnabled;
@@ -435,8 +435,8 @@ namespace Main
 
 					Position Pos;
 					Point P;
-					bool Black;
-					Black = false;
+					bool SomeOutside;
+					SomeOutside = false;
 					Pos0 = DeltaBuffer.Peek(0) as Position;
 					P = new Point(Size / 2, Size / 2);
 					E.Graphics.DrawLine(PenBlack, P.X - 2, P.Y - 2, P.X + 2, P.Y + 2);
@@ -454,14 +454,14 @@ namespace Main
 						// sets the flag that draws the red inner frame, so the user can see that
 						// some fixes fell outside the plot.
 						if (P.X < 1 || P.Y < 1 || P.X > PanelPos.Width - 2 || P.Y > PanelPos.Height - 2)
-							Black = true;
+							SomeOutside = true;
 						else
 						{
 							E.Graphics.DrawLine(PenBlack, P.X - 2, P.Y - 2, P.X + 2, P.Y + 2);
 							E.Graphics.DrawLine(PenBlack, P.X - 2, P.Y + 2, P.X + 2, P.Y - 2);
 						}
 					}
-					if (Black)
+					if (SomeOutside)
 					{
 						E.Graphics.DrawLine(PenRed, 1, 1, 1, Size - 2);
 						E.Graphics.DrawLine(PenRed, 1, Size - 2, Size - 2, Size - 2);
@@ -686,7 +686,7 @@ namespace Main
 
 		private void GPSError(System.Object Sender, Exception E, string Message, string GPSData)
 		{
-			ErrorQueue = Message;
+			ErrorMessage = Message;
 			this.Invoke( this.ErrorInvoke );
 		} // GPSError
 
@@ -702,7 +702,7 @@ namespace Main
 			GPS.Error -= GPSError;
 			if (GPS.State == OpenNETCF.IO.Serial.GPS.States.Running)
 				GPS.Stop();
-			this.LabelSts.Text = string.Format("Error: {0}", ErrorQueue);
+			this.LabelSts.Text = string.Format("Error: {0}", ErrorMessage);
 			this.LabelSts.ForeColor = Color.Red;
 			this.BtnOk.Enabled = false;
 			this.BtnSetup.Visible = true;
